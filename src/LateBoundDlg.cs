@@ -179,6 +179,7 @@ namespace ExtBrowser
 
         private void closeButton_Click(object sender, System.EventArgs e)
         {
+            this.Close();
         }
 
         private void copyActiveDocButton_Click(object sender, System.EventArgs e)
