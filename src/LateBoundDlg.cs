@@ -83,6 +83,7 @@ namespace ExtBrowser
                         // DTE.GetObject("Name") for a value named Name.
                         n.Tag = code;
                     }
+                    packageMethods.Close();
                 }
             }
 
@@ -116,8 +117,10 @@ namespace ExtBrowser
 
                         n.Tag = code;
                     }
+                    packageEvents.Close();
                 }
             }
+            packageMethodsKey.Close();
 
             // Add Tools Options Properties
             TreeNode rootObjects = this.treeView1.Nodes.Add("", "Tools options properties",
@@ -173,8 +176,12 @@ namespace ExtBrowser
                     catch
                     {
                     }
+                    page.Close();
                 }
+                category.Close();
             }
+            dte.Close();
+            automationMethods.Close();
         }
 
         private void closeButton_Click(object sender, System.EventArgs e)
@@ -184,16 +191,21 @@ namespace ExtBrowser
 
         private void copyActiveDocButton_Click(object sender, System.EventArgs e)
         {
-            TextDocument document = (TextDocument) this._applicationObject.ActiveDocument.Object("TextDocument");
-            // Setting Selection.Text replaces the current selection in the active document, or
-            // inserts at the caret when nothing is selected.
-            document.Selection.Text = (string) this.treeView1.SelectedNode.Tag;
+            // Nothing is written without a snippet or without an open text document.
+            Document activeDocument = this._applicationObject.ActiveDocument;
+            TextDocument document = activeDocument == null ? null : activeDocument.Object("TextDocument") as TextDocument;
+            if (document != null && this.treeView1.SelectedNode != null && this.treeView1.SelectedNode.Tag != null)
+            {
+                // Setting Selection.Text replaces the current selection in the active document, or
+                // inserts at the caret when nothing is selected.
+                document.Selection.Text = (string) this.treeView1.SelectedNode.Tag;
+            }
         }
 
         private void copyClipboardButton_Click(object sender, System.EventArgs e)
         {
-            // Nodes without a snippet leave the clipboard unchanged.
-            if (this.treeView1.SelectedNode.Tag != null)
+            // No selected node, or one without a snippet, leaves the clipboard unchanged.
+            if (this.treeView1.SelectedNode != null && this.treeView1.SelectedNode.Tag != null)
             {
                 Clipboard.SetText((string) this.treeView1.SelectedNode.Tag);
             }

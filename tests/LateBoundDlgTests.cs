@@ -67,6 +67,8 @@ namespace ExtBrowser
         public void CopyCodeToClipboardCopiesTheSnippetAndNothingForANodeWithout()
         {
             Clipboard.SetText("before");
+            this.Tree.SelectedNode = null;
+            this.Click("copyClipboardButton");
             this.Tree.SelectedNode = Child(this.Tree.Nodes[2], "texteditor");
             this.Click("copyClipboardButton");
             Assert.Equal("before", Clipboard.GetText());
@@ -77,11 +79,20 @@ namespace ExtBrowser
         }
 
         [Fact]
-        public void CopyCodeToActiveDocumentReplacesTheSelection()
+        public void CopyCodeToActiveDocumentReplacesTheSelectionAndLeavesItForNoSnippetOrNoDocument()
         {
+            this.Tree.SelectedNode = null;
+            this.Click("copyActiveDocButton");
+            this.Tree.SelectedNode = Child(this.Tree.Nodes[2], "texteditor");
+            this.Click("copyActiveDocButton");
+            Assert.Equal("x = old;", this._dte.DocumentText);
+
             this.SelectTabSize();
             this.Click("copyActiveDocButton");
             Assert.Equal("x = " + TabSizeCode + ";", this._dte.DocumentText);
+
+            this._dte.CloseDocument();
+            this.Click("copyActiveDocButton");
         }
 
         [Fact]

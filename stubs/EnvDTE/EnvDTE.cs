@@ -59,9 +59,12 @@ namespace EnvDTE80
 
         public string DocumentText { get; private set; }
 
+        /// <summary>
+        /// Null once CloseDocument has been called.
+        /// </summary>
         public Document ActiveDocument
         {
-            get { return this; }
+            get { return this.DocumentText == null ? null : this; }
         }
 
         public TextSelection Selection
@@ -93,6 +96,11 @@ namespace EnvDTE80
                 page.Add(new NamedProperty(name));
             }
             this._pages[category + "\\" + pageName] = page;
+        }
+
+        public void CloseDocument()
+        {
+            this.DocumentText = null;
         }
 
         public void Select(int start, int length)
