@@ -49,17 +49,17 @@ namespace ExtBrowser
                                                             this.treeView1.ImageList.Images.IndexOfKey("Library"));
 
             // Add Methods
-            RegistryKey automationMethods  = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\VisualStudio\\8.0");
-            RegistryKey packageMethodsKey = automationMethods.OpenSubKey("Packages");
+            RegistryKey visualStudioKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\VisualStudio\\8.0");
+            RegistryKey packagesKey = visualStudioKey.OpenSubKey("Packages");
 
             // This list is read once and walked again for the events tree, so both passes see the
             // same set of packages.
-            string[] packageMethodsNames = packageMethodsKey.GetSubKeyNames();
-            foreach (string packageMethodsName in packageMethodsNames)
+            string[] packageNames = packagesKey.GetSubKeyNames();
+            foreach (string packageName in packageNames)
             {
                 // OpenSubKey returns null when the subkey is absent, so packages without an
                 // Automation key add no nodes.
-                RegistryKey packageMethods = packageMethodsKey.OpenSubKey(packageMethodsName + "\\Automation");
+                RegistryKey packageMethods = packagesKey.OpenSubKey(packageName + "\\Automation");
                 if (packageMethods != null)
                 {
                     string[] packageValues = packageMethods.GetValueNames();
@@ -93,15 +93,15 @@ namespace ExtBrowser
                                                            this.treeView1.ImageList.Images.IndexOfKey("Library"));
 
             // Add Events
-            foreach (string packageMethodsName in packageMethodsNames)
+            foreach (string packageName in packageNames)
             {
                 // Events come from a separate AutomationEvents subkey of the same package, so a
                 // package may show up under both roots.
-                RegistryKey packageEvents = packageMethodsKey.OpenSubKey(packageMethodsName + "\\AutomationEvents");
+                RegistryKey packageEvents = packagesKey.OpenSubKey(packageName + "\\AutomationEvents");
                 if (packageEvents != null)
                 {
-                    string[] packageEvent = packageEvents.GetValueNames();
-                    foreach (string value in packageEvent)
+                    string[] packageEventValues = packageEvents.GetValueNames();
+                    foreach (string value in packageEventValues)
                     {
                         string description = (string) packageEvents.GetValue(value);
                         string code = "DTE.Events.GetObject(\"" + value + "\")";
@@ -120,7 +120,7 @@ namespace ExtBrowser
                     packageEvents.Close();
                 }
             }
-            packageMethodsKey.Close();
+            packagesKey.Close();
 
             // Add Tools Options Properties
             TreeNode rootObjects = this.treeView1.Nodes.Add("", "Tools options properties",
@@ -129,8 +129,8 @@ namespace ExtBrowser
 
             // Layout expected here is category subkeys, each holding page subkeys; the two names
             // become the arguments of DTE.Properties.
-            RegistryKey dte = automationMethods.OpenSubKey("AutomationProperties");
-            string[] categoryNames = dte.GetSubKeyNames();
+            RegistryKey automationProperties = visualStudioKey.OpenSubKey("AutomationProperties");
+            string[] categoryNames = automationProperties.GetSubKeyNames();
             foreach (string categoryName in categoryNames)
             {
                 // Category nodes, like the three root nodes, get no Tag, so there is nothing to
@@ -139,7 +139,7 @@ namespace ExtBrowser
                                                    this.treeView1.ImageList.Images.IndexOfKey("Object"),
                                                    this.treeView1.ImageList.Images.IndexOfKey("Object"));
 
-                RegistryKey category = dte.OpenSubKey(categoryName);
+                RegistryKey category = automationProperties.OpenSubKey(categoryName);
                 string[] pageNames = category.GetSubKeyNames();
                 foreach (string pageName in pageNames)
                 {
@@ -180,8 +180,8 @@ namespace ExtBrowser
                 }
                 category.Close();
             }
-            dte.Close();
-            automationMethods.Close();
+            automationProperties.Close();
+            visualStudioKey.Close();
         }
 
         private void closeButton_Click(object sender, System.EventArgs e)
